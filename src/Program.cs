@@ -72,8 +72,8 @@ namespace ConsoleApplication1
                 // inside the directory and file names.
                 path = path.Trim('"');
 
-                // A path without a backslash makes LastIndexOf return -1 and Substring throw here.
-                string directory = "cd \"" + path.Substring(0, path.LastIndexOf('\\')) + "\"";
+                // A path without a backslash names a file in the current folder.
+                string directory = "cd \"" + (path.Contains('\\') ? path.Substring(0, path.LastIndexOf('\\')) : ".") + "\"";
                 string file = path.Substring(path.LastIndexOf('\\') + 1);
 
                 Process consoleHelper = new Process();

@@ -76,7 +76,7 @@ namespace ConsoleApplication1
                 string directory = "cd \"" + (path.Contains('\\') ? path.Substring(0, path.LastIndexOf('\\')) : ".") + "\"";
                 string file = path.Substring(path.LastIndexOf('\\') + 1);
 
-                Process consoleHelper = new Process();
+                using Process consoleHelper = new Process();
                 var consoleHelperProcInfo = new ProcessStartInfo();
                 consoleHelperProcInfo.FileName = "cmd.exe";
 
